@@ -304,6 +304,7 @@ public class CarController : MonoBehaviour
             }
         }
 
+        MouseNKeyControl();
         TouchControl();
         
         // Distance is the car's x position rounded to two decimals.
