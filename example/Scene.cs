@@ -48,7 +48,7 @@ public static class Scene
         return c;
     }
 
-    static CoinAnim Coins(Transform parent, Transform start, Transform end)
+    static CoinAnim CoinAnimation(Transform parent, Transform start, Transform end)
     {
         var anim = Add<CoinAnim>("CoinAnim", parent);
         for (int i = 0; i < 5; i++)
@@ -77,6 +77,7 @@ public static class Scene
 
         var gm = Add<GameManager>("GameManager", r);
         gm.whatsGround = 1 << GroundLayer;
+        gm.TitlControl = true;
         gm.coins = 100;
         gm.startPos = Obj("StartPos", r, 5, 2).transform;
 
@@ -235,7 +236,7 @@ public static class Scene
             slot.boosterManager = bm;
             slot.imgBooster = slot.gameObject.AddComponent<Image>();
         }
-        bm.coinAnim = Coins(shop, Obj("CoinStart", shop, 300, 300).transform, null);
+        bm.coinAnim = CoinAnimation(shop, Obj("CoinStart", shop, 300, 300).transform, null);
 
         // The lucky wheel with its sectors, end dialog and coin animation.
         var wheelScreen = ui.screens[(int)Screens.LuckyWheel].transform;
@@ -245,7 +246,7 @@ public static class Scene
         Add<AnimEvent>("Intro", wheelScreen).gameObject.AddComponent<Animator>();
         wheel.endDialog = Add<AnimEvent>("EndDialog", wheelScreen).gameObject;
         wheel.txtPrize = Txt("Prize", wheel.endDialog.transform);
-        wheel.coinAnim = Coins(wheelScreen, wheel.endDialog.transform, Obj("Balance", wheelScreen, 300, 400).transform);
+        wheel.coinAnim = CoinAnimation(wheelScreen, wheel.endDialog.transform, Obj("Balance", wheelScreen, 300, 400).transform);
 
         // Leaderboard and invites.
         var fb = Add<FBPlayFabManager>("FBPlayFab", r);

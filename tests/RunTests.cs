@@ -89,6 +89,7 @@ public class RunTests
     {
         var car = Host.StartRun();
         Host.ClearTrack();
+        Host.Game.TitlControl = false;
         Input.acceleration = new Vector3(0.5f, 0, 0);
         Scene.Run(20);
         Assert.Equal(0, car.rb.rotation);
