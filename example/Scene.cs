@@ -337,8 +337,9 @@ public static class Scene
         int i;
         float f;
         bool b;
+        var named = arg == null ? null : GameObject.Find(arg);
         object value = arg == null ? null : int.TryParse(arg, out i) ? i : float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) ? f
-            : bool.TryParse(arg, out b) ? b : GameObject.Find(arg) ? GameObject.Find(arg).transform : (object)arg;
+            : bool.TryParse(arg, out b) ? b : named ? named.transform : (object)arg;
         var target = GameObject.Find(obj);
         if (target)
             target.SendMessage(method, value);

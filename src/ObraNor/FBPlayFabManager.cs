@@ -108,7 +108,6 @@ namespace ObraNor
                 foreach (Dictionary<string, object> friend in (List<object>)result.ResultDictionary["data"])
                 {
                     InviteItem item = Instantiate(itemInvitePref, inviteParent);
-                    item.id = (string)friend["id"];
                     item.txtName.text = (string)friend["name"];
                     SetRowState(item, tglStateSlctAll);
                 }

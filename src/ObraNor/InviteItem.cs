@@ -12,7 +12,6 @@ namespace ObraNor
     {
         public Text txtName;
         public Image imgToggle;
-        internal string id;
         internal ToggleState state;
     }
 }
