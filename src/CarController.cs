@@ -100,7 +100,7 @@ public class CarController : MonoBehaviour
     }
     /// <summary>
     /// Three seconds before driving starts, then half a second more before rotation is unfrozen and
-    /// fuel begins.
+    /// the fuel timer is set; fuel burns once the 2 second mini nitro ends.
     /// </summary>
     System.Collections.IEnumerator StartGameRoutine() 
     {
@@ -110,8 +110,9 @@ public class CarController : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         rb.freezeRotation = false;
         GameManager.Instance.fuelTime.RunTimer();
-        // Setting all three flags to false also hides their objects and refreshes the boost UI.
-        MagnetActive = NitroActive = SparkActive = false;
+        // Setting both flags to false also hides their objects and refreshes the boost UI. The
+        // mini nitro runs on until its own timer ends it.
+        MagnetActive = SparkActive = false;
     }
 
     void Intialize() 
@@ -163,9 +164,9 @@ public class CarController : MonoBehaviour
                 IsGrounded = true;
                 return;
             }
-            // Stays false only if no wheel and not the body touches ground.
-            IsGrounded = false;
         }
+        // Stays false only if no wheel and not the body touches ground.
+        IsGrounded = false;
         // Height above ground down to 30 units; beyond that hitDistance keeps its last value.
         RaycastHit2D cast = Physics2D.Raycast(transform.position, Vector2.down, 30, GameManager.Instance.whatsGround);
         Debug.DrawRay(transform.position, Vector2.down * 30, Color.red);

@@ -16,6 +16,7 @@ public class CoinAnim : MonoBehaviour
 
     public void ResetCoins()
     {
+        StopAllCoroutines();
         if (coinObjs != null)
         {
             foreach (var item in coinObjs)

@@ -208,10 +208,7 @@ public class Spark : MonoBehaviour
     void CreateSparkEffect(Vector3 start, Vector3 end, int generation, int totalGenerations, float offsetAmount)
     {
         // Caps the depth at 8, which is 256 segments in the last pass.
-        if (generation < 0 || generation > 8)
-        {
-            return;
-        }
+        generation = Mathf.Clamp(generation, 0, 8);
         if (orthographic)
         {
             // Puts both ends at the lower z, so the bolt lies in one plane as the 2D perpendicular

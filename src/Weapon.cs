@@ -26,9 +26,8 @@ public class Weapon : MonoBehaviour
 
         // Bullet Position
         Vector2 firePointPosition = new Vector2(firePoint.position.x, firePoint.position.y);
-        // The second argument is used as the direction, so the ray points along the fire point's
-        // world position, up to 5 units.
-        RaycastHit2D hit = Physics2D.Raycast(firePointPosition, firePointPosition, 5, whatToHit);
+        // The ray points where the fire point faces (its right), up to 5 units.
+        RaycastHit2D hit = Physics2D.Raycast(firePointPosition, firePoint.right, 5, whatToHit);
         if (Time.time >= timeToSpawnEffect)
         {
             Effect();
@@ -36,7 +35,7 @@ public class Weapon : MonoBehaviour
             // seconds.
             timeToSpawnEffect = Time.time + 1 / effectSpawnRate;
         }
-        Debug.DrawLine(firePointPosition, firePointPosition * 50, Color.blue);
+        Debug.DrawLine(firePointPosition, firePointPosition + (Vector2)firePoint.right * 50, Color.blue);
         if (hit.collider != null && hit.collider.name.Contains("Zombie"))
         {
             // Only colliders whose name contains Zombie take damage, and they must have a

@@ -11,6 +11,7 @@ public class RunTests
     public void PlayStartsTheRunAfterTheCountdown()
     {
         var car = Host.StartRun(0);
+        Host.ClearTrack();
         Assert.True(UIManager.Instance.countdown.activeSelf);
         Assert.Contains("[sound] Go", Host.Out(() => Scene.Send("Countdown", "GoDone")));
         Scene.Run(148);
@@ -18,7 +19,11 @@ public class RunTests
         Scene.Run(10);
         Assert.True(car.gameStarted && car.NitroActive);
         Assert.Equal(CarController.velNitro, car.rb.velocity.x);
-        Scene.Run(30);
+        // The mini nitro lasts 2 s, and fuel waits for it.
+        Scene.Run(80);
+        Assert.True(car.NitroActive);
+        Scene.Run(20);
+        Assert.False(car.NitroActive);
         float fuel = Host.Game.fuelTime.bar.fillAmount;
         Scene.Run(50);
         Assert.True(Host.Game.fuelTime.bar.fillAmount < fuel && Host.Game.fuelTime.bar.fillAmount > 0.9f);
@@ -27,8 +32,9 @@ public class RunTests
     [Fact]
     public void CarDrivesAndTheCameraFollowsAndZoomsOutInTheAir()
     {
-        var car = Host.StartRun(200);
+        var car = Host.StartRun(100);
         Host.ClearTrack();
+        Scene.Run(160);
         var cam = Host.Game.cam.transform;
         Assert.Equal(CarController.vel, car.rb.velocity.x);
         Assert.Equal(string.Format("{0} m", (float)Math.Round(car.transform.position.x, 2)), Host.Game.txtDistance.text);

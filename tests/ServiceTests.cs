@@ -90,6 +90,13 @@ public class ServiceTests
         Assert.Null(GameObject.Find("MuzzleFlash(Clone)"));
         Scene.Run(3);
         Assert.Empty(Object.FindObjectsOfType<MoveTrail>());
+
+        // The ray follows the gun's aim: turned up, it hits what is above.
+        car.weapon.transform.rotation = Quaternion.Euler(0, 0, 90);
+        zombie.transform.position = firePoint.position + new Vector3(0, 3, 0);
+        zombie.GetComponent<BoxCollider2D>().size = Vector2.one;
+        Scene.Send("Weapon", "Shoot");
+        Assert.Equal(3, zombie.hits);
     }
 
     [Fact]
@@ -107,6 +114,11 @@ public class ServiceTests
         Assert.NotEqual(middle, line.GetPosition(32));
         Scene.Run(12);
         Assert.Equal(0, line.positionCount);
+
+        // More than 8 generations draws 8.
+        car.spark.Generations = 9;
+        Scene.Send("Spark", "StartShock", "Bird");
+        Assert.Equal(257, line.positionCount);
     }
 
     [Fact]

@@ -99,6 +99,7 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, started, on;
         internal void Sync() { bool w = awoken && enabled && go.activeInHierarchy; if (w != on) { on = w; PlayerLoop.Call(this, w ? "OnEnable" : "OnDisable"); } }
         public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.Start(this, routine);
+        public void StopAllCoroutines() => PlayerLoop.Stop(this);
     }
 
     public class Coroutine { internal MonoBehaviour owner; internal IEnumerator e; internal double wake; internal int frame; }
@@ -129,6 +130,7 @@ namespace UnityEngine
         }
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Quaternion rotation { get => p is null ? lr : p.rotation * lr; set { Rot(value); Follow(); } }
+        public Vector3 right => rotation * Vector3.right;
         public Quaternion localRotation { get => lr; set { lr = value; Follow(); } }
         internal void Rot(Quaternion q) => lr = p is null ? q : Quaternion.Inverse(p.rotation) * q;
         void Follow() { var rb = go.GetComponent<Rigidbody2D>(); if (rb is object) { float z = rotation.eulerAngles.z; rb.rot = z > 180 ? z - 360 : z; } }
@@ -249,6 +251,7 @@ namespace UnityEngine
             var c = new Coroutine { owner = m, e = e };
             routines.Add(c); Step(c); return c;
         }
+        internal static void Stop(MonoBehaviour m) => routines.RemoveAll(r => r.owner == m);
         static void Step(Coroutine c)
         {
             bool more;

@@ -43,12 +43,14 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         public void Call(string methodName, params object[] args) => Console.WriteLine("[activity] " + methodName + "(" + string.Join(", ", args) + ")");
+        public void Dispose() { }
     }
-    public class AndroidJavaClass
+    public class AndroidJavaClass : IDisposable
     {
+        public void Dispose() { }
         readonly string name;
         public AndroidJavaClass(string className) => name = className;
         public T GetStatic<T>(string fieldName) => name == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" ? (T)(object)new AndroidJavaObject() : default;
