@@ -277,7 +277,7 @@ namespace UnityEngine
             }
             else if (o is Component c)
             {
-                if (c is MonoBehaviour m) { m.enabled = false; routines.RemoveAll(r => r.owner == m); }
+                if (c is MonoBehaviour m) { m.enabled = false; Stop(m); }
                 c.go.comps.Remove(c);
             }
             o.destroyed = true;

@@ -50,9 +50,9 @@ namespace UnityEngine
     }
     public class AndroidJavaClass : IDisposable
     {
-        public void Dispose() { }
         readonly string name;
         public AndroidJavaClass(string className) => name = className;
         public T GetStatic<T>(string fieldName) => name == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" ? (T)(object)new AndroidJavaObject() : default;
+        public void Dispose() { }
     }
 }
