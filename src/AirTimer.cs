@@ -65,12 +65,10 @@ public class AirTimer : MonoBehaviour
             curTime = endTime - startTime;
         }
 
-        float t = curTime;
-        
-        // Example: t = 75.34 gives seconds 15 and fraction 34. Minutes are dropped, so the display
-        // wraps every 60 s.
-        int seconds = ((int)t % 60);
-        int fraction = (int)(t * 100) % 100;
+        // Example: curTime = 75.34 gives seconds 15 and fraction 34. Minutes are dropped, so the
+        // display wraps every 60 s.
+        int seconds = ((int)curTime % 60);
+        int fraction = (int)(curTime * 100) % 100;
 
         // seconds is a whole number, so the text stays hidden until a full second has passed.
         textTimer.enabled = seconds > .5f;

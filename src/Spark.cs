@@ -263,7 +263,7 @@ public class Spark : MonoBehaviour
     {
         // determine texture offsets from rows and columns
         size = new Vector2(1.0f / Columns, 1.0f / Rows);
-        (lineRenderer.material).mainTextureScale = size;
+        lineRenderer.material.mainTextureScale = size;
         offsets = new Vector2[Rows * Columns];
         for (int y = 0; y < Rows; y++)
         {

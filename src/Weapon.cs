@@ -48,7 +48,7 @@ public class Weapon : MonoBehaviour
         // Trail
         Instantiate(BulletTrailPrefab, firePoint.position, firePoint.rotation);
         // Muzzle flash
-        Transform clone = Instantiate(MuzzleFlashPrefab, firePoint.position, firePoint.rotation) as Transform;
+        Transform clone = Instantiate(MuzzleFlashPrefab, firePoint.position, firePoint.rotation);
         clone.parent = firePoint;
         float size = Random.Range(0.8f, 1.2f);
         clone.localScale = size * Vector2.one;
