@@ -4,7 +4,7 @@ using Xunit;
 using ObraNor;
 
 /// <summary>
-/// Jobs 10 and 11: the booster screen and the lucky wheel.
+/// The booster screen and the lucky wheel.
 /// </summary>
 public class MenuTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 9: a run from the main menu to game over.
+/// A run from the main menu to game over.
 /// </summary>
 public class RunTests
 {

@@ -4,7 +4,7 @@ using Xunit;
 using ObraNor;
 
 /// <summary>
-/// Jobs 12 to 16: leaderboard and invites, ads and exit, weapon, spark and scenery.
+/// Leaderboard and invites, ads and exit, weapon, spark and scenery.
 /// </summary>
 public class ServiceTests
 {
